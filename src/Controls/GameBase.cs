@@ -128,7 +128,7 @@ namespace QXSceneEditor.Controls
         {
             // Reads from the assembly's Config folder, e.g. "a.xml" gives
             // "/QXSceneEditor;component/Config/a.xml".
-            return XElement.Load(ProjectPath(string.Format("Config/{0}", uri)));
+            return XElement.Load(Application.GetResourceStream(new System.Uri(ProjectPath(string.Format("Config/{0}", uri)), System.UriKind.Relative)).Stream);
         }
         #endregion
     }

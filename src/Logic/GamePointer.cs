@@ -24,4 +24,45 @@ namespace QXSceneEditor.Logic
             InjuredPlayRate = injuredPlayRate; InjuredStart = injuredStart; InjuredEnd = injuredEnd; InjuredEffect = injuredEffect;
         }
     }
+
+    /// <summary>
+    /// 参考线样式 (Scene.xml stores it as a number)
+    /// </summary>
+    public enum ReferenceStyles
+    {
+        None = 0, Grid = 1, Box = 2
+    }
+
+    /// <summary>
+    /// What the left button does on the map: move the leader, or paint the terrain of that code
+    /// (0 blocks sprites, 1 is the ground every new cell starts with).
+    /// </summary>
+    public enum MouseLeftButtonAction
+    {
+        LeaderMove = -1, Obstacle = 0, Ground = 1, GreenTerrain = 2, OrangeTerrain = 3, BlueTerrain = 4
+    }
+
+    /// <summary>
+    /// 精灵方向: the rows of SpriteCenters.Value and the first number of a frame's file name
+    /// </summary>
+    public enum SpriteDirections
+    {
+        North = 0, East = 1, South = 2, West = 3, None
+    }
+
+    /// <summary>
+    /// 精灵状态: the columns of SpriteCenters.Value; the number also names Audio/{n}.mp3
+    /// </summary>
+    public enum SpriteStates
+    {
+        Stand = 1, Move = 2, Attack = 3, Casting = 4, Injured = 5
+    }
+
+    /// <summary>
+    /// 精灵移动模式: AStar walks an A* path, Intelligent a straight line
+    /// </summary>
+    public enum SpriteMoveModes
+    {
+        AStar, Intelligent
+    }
 }
