@@ -3,7 +3,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Windows.Media;
-using System.Windows.Input;
 
 namespace System.Windows.Controls
 {

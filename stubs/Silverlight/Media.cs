@@ -7,7 +7,7 @@ using System.IO;
 
 namespace System.Windows.Media
 {
-    public enum Stretch { None, Fill, Uniform, UniformToFill }
+    public enum Stretch { None, Fill, Uniform }
 
     public abstract class ImageSource : DependencyObject { }
 
@@ -99,7 +99,7 @@ namespace System.Windows.Media.Effects
         protected void UpdateShaderValue(DependencyProperty dp)
         {
             object value = GetValue(dp);
-            dp.Metadata?.Callback?.Invoke(this, new DependencyPropertyChangedEventArgs(dp, value, value));
+            dp.Metadata?.Callback?.Invoke(this, new DependencyPropertyChangedEventArgs(value, value));
         }
         private static PropertyChangedCallback ToRegister(string register) =>
             (d, e) => { if (((ShaderEffect)d).PixelShader is PixelShader shader) shader.Registers[register] = e.NewValue; };

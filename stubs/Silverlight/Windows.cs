@@ -21,7 +21,6 @@ namespace System.Windows
         public override int GetHashCode() => HashCode.Combine(X, Y);
         public static bool operator ==(Point a, Point b) => a.Equals(b);
         public static bool operator !=(Point a, Point b) => !a.Equals(b);
-        public override string ToString() => $"{X:0.##},{Y:0.##}";
     }
 
     public delegate void PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e);
@@ -36,10 +35,9 @@ namespace System.Windows
 
     public sealed class DependencyPropertyChangedEventArgs
     {
-        public DependencyProperty Property { get; }
         public object OldValue { get; }
         public object NewValue { get; }
-        internal DependencyPropertyChangedEventArgs(DependencyProperty property, object oldValue, object newValue) { Property = property; OldValue = oldValue; NewValue = newValue; }
+        internal DependencyPropertyChangedEventArgs(object oldValue, object newValue) { OldValue = oldValue; NewValue = newValue; }
     }
 
     public sealed class DependencyProperty
@@ -71,7 +69,7 @@ namespace System.Windows
             object old = GetValue(dp);
             values[dp] = value;
             if (!Equals(old, value) && dp.Metadata?.Callback != null)
-                dp.Metadata.Callback(this, new DependencyPropertyChangedEventArgs(dp, old, value));
+                dp.Metadata.Callback(this, new DependencyPropertyChangedEventArgs(old, value));
         }
     }
 
