@@ -24,7 +24,7 @@ namespace QXSceneEditor.Controls
         private int currentFrame; private int startFrame; private int endFrame; private int effectFrame;
         //精灵图像
         private Image body;
-        private Storyboard moveingAnimation;
+        private Storyboard movingAnimation;
         #endregion
 
         #region 定义
@@ -318,10 +318,10 @@ namespace QXSceneEditor.Controls
                 Move();
                 //播放动画
                 StopMovingAnimation();
-                moveingAnimation = new Storyboard();
-                moveingAnimation.Children.Add(moveAnimation);
-                moveingAnimation.Completed += moveingAnimation_Completed;
-                moveingAnimation.Begin();
+                movingAnimation = new Storyboard();
+                movingAnimation.Children.Add(moveAnimation);
+                movingAnimation.Completed += movingAnimation_Completed;
+                movingAnimation.Begin();
             }
         }
         /// <summary>
@@ -369,24 +369,24 @@ namespace QXSceneEditor.Controls
                 Move();
                 //播放动画
                 StopMovingAnimation();
-                moveingAnimation = new Storyboard();
-                moveingAnimation.Children.Add(moveAnimation);
-                moveingAnimation.Completed += moveingAnimation_Completed;
-                moveingAnimation.Begin();
+                movingAnimation = new Storyboard();
+                movingAnimation.Children.Add(moveAnimation);
+                movingAnimation.Completed += movingAnimation_Completed;
+                movingAnimation.Begin();
             }
         }
         private void StopMovingAnimation()
         {
-            if (moveingAnimation != null)
+            if (movingAnimation != null)
             {
                 // Pausing rather than stopping keeps Coordinate at its animated value instead of
                 // reverting it. Dropping the reference means a paused storyboard's Completed
                 // handler never restarts Stand.
-                moveingAnimation.Pause();
-                moveingAnimation = null;
+                movingAnimation.Pause();
+                movingAnimation = null;
             }
         }
-        private void moveingAnimation_Completed(object sender, EventArgs e)
+        private void movingAnimation_Completed(object sender, EventArgs e)
         {
             SoundStop();
             Stand();
