@@ -110,7 +110,6 @@ namespace QXSceneEditor.Controls
                 // Setting Coordinate here re-enters this callback with the truncated old cell, so
                 // the sprite snaps back before the new path is planned.
                 sprite.Coordinate = new Point((int)value.X, (int)value.Y);
-                Point win = sprite.GetGameCoordinate(sprite.LocatedScene.Gradient, sprite.destination, sprite.LocatedScene.GridSize);
                 // Re-plans around the obstacle toward the point kept from the last accepted move;
                 // the sprite then stays in motion instead of halting at the wall.
                 sprite.AStarMoveTo(sprite.destination);
@@ -335,8 +334,6 @@ namespace QXSceneEditor.Controls
             //鼠标窗口坐标
             Point win = GetAccurateGameCoordinate(LocatedScene.Gradient, destination, LocatedScene.GridSize);
             Point mouse = new Point((int)win.X, (int)win.Y);
-            // This value is not used below.
-            Point value = GetGameCoordinate(LocatedScene.Gradient, this.destination, LocatedScene.GridSize);
             //移动的目标游戏坐标与有效性判断
             if (win.X >= 0 && win.Y >= 0
                 && sprite != mouse
