@@ -94,7 +94,7 @@ namespace QXSceneEditor.Controls
         private static void ChangeCoordinateProperty(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             Sprite sprite = (Sprite)d;
-            Point value = (Point)e.OldValue;
+            Point current = (Point)e.OldValue;
             Point target = (Point)e.NewValue;
             // Only the upper bounds are checked; the (byte) casts below truncate fractional
             // coordinates to a cell index, so coordinates above 255 wrap.
@@ -109,7 +109,7 @@ namespace QXSceneEditor.Controls
                 sprite.Stand();
                 // Setting Coordinate here re-enters this callback with the truncated old cell, so
                 // the sprite snaps back before the new path is planned.
-                sprite.Coordinate = new Point((int)value.X, (int)value.Y);
+                sprite.Coordinate = new Point((int)current.X, (int)current.Y);
                 // Re-plans around the obstacle toward the point kept from the last accepted move;
                 // the sprite then stays in motion instead of halting at the wall.
                 sprite.AStarMoveTo(sprite.destination);
@@ -122,7 +122,7 @@ namespace QXSceneEditor.Controls
                 // Depth is the grid sum X+Y, so cells further along either axis draw in front,
                 // e.g. (3,4) gets Z 7 and covers (2,4) with Z 6.
                 sprite.Z = (int)target.X + (int)target.Y;
-                sprite.Direction = sprite.GetDirection(value, target);
+                sprite.Direction = sprite.GetDirection(current, target);
             }
             //触发事件
             if (sprite.coordinateChanged != null) sprite.coordinateChanged(sprite, e);
@@ -259,10 +259,10 @@ namespace QXSceneEditor.Controls
         #region 相关方法
         private void UpdateMapPosition(Sprite sprite, DependencyPropertyChangedEventArgs e)
         {
-            Point mouse = GetWindowCoordinate(LocatedScene.Gradient, Coordinate, LocatedScene.GridSize);
+            Point position = GetWindowCoordinate(LocatedScene.Gradient, Coordinate, LocatedScene.GridSize);
             LocatedScene.Coordinate = new Point(
-            GetMapRelativePosition(mouse.X, LocatedScene.LocatedWindow.Width, LocatedScene.MapWidth, LocatedScene.OffsetX),
-            GetMapRelativePosition(mouse.Y, LocatedScene.LocatedWindow.Height, LocatedScene.MapHeight, LocatedScene.OffsetY));
+            GetMapRelativePosition(position.X, LocatedScene.LocatedWindow.Width, LocatedScene.MapWidth, LocatedScene.OffsetX),
+            GetMapRelativePosition(position.Y, LocatedScene.LocatedWindow.Height, LocatedScene.MapHeight, LocatedScene.OffsetY));
         }
         /// <summary>
         /// Clamps the scroll so the map edge never leaves the window. Near the start it returns 0;
@@ -295,22 +295,22 @@ namespace QXSceneEditor.Controls
         private void StraightMoveTo(Point destination)
         {
             //游戏坐标
-            Point sprite = Coordinate;
-            //鼠标窗口坐标
-            Point win = GetAccurateGameCoordinate(LocatedScene.Gradient, destination, LocatedScene.GridSize);
-            Point mouse = new Point((int)win.X, (int)win.Y);
+            Point current = Coordinate;
+            //鼠标所在的游戏坐标
+            Point target = GetAccurateGameCoordinate(LocatedScene.Gradient, destination, LocatedScene.GridSize);
+            Point mouse = new Point((int)target.X, (int)target.Y);
             //移动的目标游戏坐标与有效性判断
-            if (win.X >= 0 && win.Y >= 0
-                && sprite != mouse
-                && sprite.X <= LocatedScene.Matrix.GetUpperBound(0) && sprite.Y <= LocatedScene.Matrix.GetUpperBound(1)
+            if (target.X >= 0 && target.Y >= 0
+                && current != mouse
+                && current.X <= LocatedScene.Matrix.GetUpperBound(0) && current.Y <= LocatedScene.Matrix.GetUpperBound(1)
                 && mouse.X >= 0 && mouse.X <= LocatedScene.Matrix.GetUpperBound(0)
                 )
             {
                 this.destination = destination;
                 //计算开始位置到结束位置的路程
-                double milliseconds = Math.Sqrt(Math.Pow((win.X - sprite.X) / LocatedScene.GridSize, 2) + Math.Pow((win.Y - sprite.Y) / LocatedScene.GridSize, 2)) * Speed * LocatedScene.GridSize;
+                double milliseconds = Math.Sqrt(Math.Pow((target.X - current.X) / LocatedScene.GridSize, 2) + Math.Pow((target.Y - current.Y) / LocatedScene.GridSize, 2)) * Speed * LocatedScene.GridSize;
                 //创建动画并设置属性
-                PointAnimation moveAnimation = new PointAnimation() { To = win, Duration = new Duration(TimeSpan.FromMilliseconds(milliseconds)) };
+                PointAnimation moveAnimation = new PointAnimation() { To = target, Duration = new Duration(TimeSpan.FromMilliseconds(milliseconds)) };
                 Storyboard.SetTarget(moveAnimation, this);
                 Storyboard.SetTargetProperty(moveAnimation, new PropertyPath("Coordinate"));
                 //精灵状态改变
@@ -330,20 +330,20 @@ namespace QXSceneEditor.Controls
         private void AStarMoveTo(Point destination)
         {
             //游戏坐标
-            Point sprite = Coordinate;
-            //鼠标窗口坐标
-            Point win = GetAccurateGameCoordinate(LocatedScene.Gradient, destination, LocatedScene.GridSize);
-            Point mouse = new Point((int)win.X, (int)win.Y);
+            Point current = Coordinate;
+            //鼠标所在的游戏坐标
+            Point target = GetAccurateGameCoordinate(LocatedScene.Gradient, destination, LocatedScene.GridSize);
+            Point mouse = new Point((int)target.X, (int)target.Y);
             //移动的目标游戏坐标与有效性判断
-            if (win.X >= 0 && win.Y >= 0
-                && sprite != mouse
-                && sprite.X <= LocatedScene.Matrix.GetUpperBound(0) && sprite.Y <= LocatedScene.Matrix.GetUpperBound(1)
+            if (target.X >= 0 && target.Y >= 0
+                && current != mouse
+                && current.X <= LocatedScene.Matrix.GetUpperBound(0) && current.Y <= LocatedScene.Matrix.GetUpperBound(1)
                 && mouse.X >= 0 && mouse.X <= LocatedScene.Matrix.GetUpperBound(0)
                 )
             {
 
                 PathFinderFast aStar = new PathFinderFast(LocatedScene.Matrix) { Diagonals = false, HeuristicEstimate = 100 };
-                var path = aStar.FindPath(sprite, mouse);
+                var path = aStar.FindPath(current, mouse);
                 // A path with one node means start equals goal, so there is nothing to animate.
                 if (path == null || path.Count <= 1) return;
                 this.destination = destination;
