@@ -89,7 +89,7 @@ namespace QXSceneEditor.Controls
         {
             sound.Source = new System.Uri(WebPath(string.Format("Media/{0}", uri)), System.UriKind.Relative);
             // Rewinds so a reused element starts the new clip from the beginning.
-            sound.Position = new System.TimeSpan(0);
+            sound.Position = System.TimeSpan.Zero;
             SoundStart(loop);
         }
         public void SoundStart(bool loop)
@@ -112,7 +112,7 @@ namespace QXSceneEditor.Controls
         public void sound_MediaEnded(object sender, RoutedEventArgs e)
         {
             System.Windows.Controls.MediaElement ele = sender as System.Windows.Controls.MediaElement;
-            ele.Position = new System.TimeSpan(0);
+            ele.Position = System.TimeSpan.Zero;
             // Restarts from zero on each MediaEnded, which produces the loop.
             ele.Play();
 

@@ -260,7 +260,7 @@ namespace QXSceneEditor.Controls
                     // Exactly one Scene element must carry this Code; none or several throws.
                     XElement xScene = xDocument.DescendantsAndSelf("Scene").Single(X => X.Attribute("Code").Value == value.ToString());
                     XElement xMap = xScene.Element("Map");
-                    MapName = xMap.Attribute("Name").Value.ToString();
+                    MapName = xMap.Attribute("Name").Value;
                     MapWidth = (double)xMap.Attribute("Width");
                     MapHeight = (double)xMap.Attribute("Height");
                     // CanScroll hooks LocatedWindow, so the window must be set before a map code

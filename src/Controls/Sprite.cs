@@ -45,7 +45,7 @@ namespace QXSceneEditor.Controls
         {
             get => _IsMainView;
             // Unsubscribes first so that toggling true twice never adds UpdateMapPosition twice.
-            set { coordinateChanged -= UpdateMapPosition; if ((_IsMainView = value) == true) coordinateChanged += UpdateMapPosition; }
+            set { coordinateChanged -= UpdateMapPosition; if (_IsMainView = value) coordinateChanged += UpdateMapPosition; }
         }
         /// <summary>
         /// 精灵方向
@@ -271,7 +271,7 @@ namespace QXSceneEditor.Controls
         /// </summary>
         private double GetMapRelativePosition(double value, double containerSizeValue, double mapSizeValue, double offset)
         {
-            if ((value - containerSizeValue / 2 <= -offset)) return 0;
+            if (value - containerSizeValue / 2 <= -offset) return 0;
             else if (value >= mapSizeValue - containerSizeValue / 2 - offset) return containerSizeValue - mapSizeValue;
             else return containerSizeValue / 2 - value - offset;
         }
