@@ -30,29 +30,29 @@ namespace QXSceneEditor.Shader
         public static DependencyProperty InputProperty = ShaderEffect.RegisterPixelShaderSamplerProperty("Input", typeof(BandedSwirl), 0);
         public virtual Brush Input
         {
-            get { return ((Brush)(GetValue(InputProperty))); }
+            get { return (Brush)GetValue(InputProperty); }
             set { SetValue(InputProperty, value); }
         }
         /// <summary>
         /// The number passed to PixelShaderConstantCallback is the shader register. Changing it
         /// requires the same change in the shader source.
         /// </summary>
-        public static DependencyProperty CenterProperty = DependencyProperty.Register("Center", typeof(System.Windows.Point), typeof(BandedSwirl), new PropertyMetadata((System.Windows.Point)(new System.Windows.Point()), PixelShaderConstantCallback(0)));
-        public virtual System.Windows.Point Center
+        public static DependencyProperty CenterProperty = DependencyProperty.Register("Center", typeof(Point), typeof(BandedSwirl), new PropertyMetadata(new Point(), PixelShaderConstantCallback(0)));
+        public virtual Point Center
         {
-            get { return ((System.Windows.Point)(GetValue(CenterProperty))); }
+            get { return (Point)GetValue(CenterProperty); }
             set { SetValue(CenterProperty, value); }
         }
-        public static DependencyProperty SpiralstrengthProperty = DependencyProperty.Register("Spiralstrength", typeof(double), typeof(BandedSwirl), new PropertyMetadata((double)(0.0), PixelShaderConstantCallback(1)));
+        public static DependencyProperty SpiralstrengthProperty = DependencyProperty.Register("Spiralstrength", typeof(double), typeof(BandedSwirl), new PropertyMetadata(0.0, PixelShaderConstantCallback(1)));
         public virtual double Spiralstrength
         {
-            get { return ((double)(GetValue(SpiralstrengthProperty))); }
+            get { return (double)GetValue(SpiralstrengthProperty); }
             set { SetValue(SpiralstrengthProperty, value); }
         }
-        public static DependencyProperty DistancethresholdProperty = DependencyProperty.Register("Distancethreshold", typeof(double), typeof(BandedSwirl), new PropertyMetadata((double)(0.0), PixelShaderConstantCallback(2)));
+        public static DependencyProperty DistancethresholdProperty = DependencyProperty.Register("Distancethreshold", typeof(double), typeof(BandedSwirl), new PropertyMetadata(0.0, PixelShaderConstantCallback(2)));
         public virtual double Distancethreshold
         {
-            get { return ((double)(GetValue(DistancethresholdProperty))); }
+            get { return (double)GetValue(DistancethresholdProperty); }
             set { SetValue(DistancethresholdProperty, value); }
         }
 

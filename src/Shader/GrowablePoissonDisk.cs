@@ -1,31 +1,35 @@
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Media.Effects;
+
 namespace QXSceneEditor.Shader
 {
     /// <summary>
     /// Disk blur effect whose sampler and constant registers must match the compiled shader passed
     /// to the constructor.
     /// </summary>
-    public class GrowablePoissonDisk : System.Windows.Media.Effects.ShaderEffect
+    public class GrowablePoissonDisk : ShaderEffect
     {
 
         /// <summary>
         /// Input is bound to sampler register 0, the texture the shader reads from.
         /// </summary>
-        public static System.Windows.DependencyProperty InputProperty = System.Windows.Media.Effects.ShaderEffect.RegisterPixelShaderSamplerProperty("Input", typeof(QXSceneEditor.Shader.GrowablePoissonDisk), 0);
+        public static DependencyProperty InputProperty = ShaderEffect.RegisterPixelShaderSamplerProperty("Input", typeof(GrowablePoissonDisk), 0);
 
         /// <summary>
         /// Discradius goes to constant register 0, Width to 1 and Height to 2, and these indices
         /// must agree with the shader's register layout.
         /// </summary>
-        public static System.Windows.DependencyProperty DiscradiusProperty = System.Windows.DependencyProperty.Register("Discradius", typeof(double), typeof(QXSceneEditor.Shader.GrowablePoissonDisk), new System.Windows.PropertyMetadata((object)0d, System.Windows.Media.Effects.ShaderEffect.PixelShaderConstantCallback(0)));
+        public static DependencyProperty DiscradiusProperty = DependencyProperty.Register("Discradius", typeof(double), typeof(GrowablePoissonDisk), new PropertyMetadata(0d, ShaderEffect.PixelShaderConstantCallback(0)));
 
         /// <summary>
         /// Width and Height here are values handed to the shader, not a layout size of any element.
         /// </summary>
-        public static System.Windows.DependencyProperty WidthProperty = System.Windows.DependencyProperty.Register("Width", typeof(double), typeof(QXSceneEditor.Shader.GrowablePoissonDisk), new System.Windows.PropertyMetadata((object)0d, System.Windows.Media.Effects.ShaderEffect.PixelShaderConstantCallback(1)));
+        public static DependencyProperty WidthProperty = DependencyProperty.Register("Width", typeof(double), typeof(GrowablePoissonDisk), new PropertyMetadata(0d, ShaderEffect.PixelShaderConstantCallback(1)));
 
-        public static System.Windows.DependencyProperty HeightProperty = System.Windows.DependencyProperty.Register("Height", typeof(double), typeof(QXSceneEditor.Shader.GrowablePoissonDisk), new System.Windows.PropertyMetadata((object)0d, System.Windows.Media.Effects.ShaderEffect.PixelShaderConstantCallback(2)));
+        public static DependencyProperty HeightProperty = DependencyProperty.Register("Height", typeof(double), typeof(GrowablePoissonDisk), new PropertyMetadata(0d, ShaderEffect.PixelShaderConstantCallback(2)));
 
-        public GrowablePoissonDisk(System.Windows.Media.Effects.PixelShader shader)
+        public GrowablePoissonDisk(PixelShader shader)
         {
             this.PixelShader = shader;
             // The constant callbacks fire only on change, so these calls are what load the default
@@ -35,15 +39,15 @@ namespace QXSceneEditor.Shader
             this.UpdateShaderValue(WidthProperty);
             this.UpdateShaderValue(HeightProperty);
         }
-        public virtual System.Windows.Media.Brush Input
+        public virtual Brush Input
         {
             get
             {
-                return (System.Windows.Media.Brush)this.GetValue(InputProperty);
+                return (Brush)this.GetValue(InputProperty);
             }
             set
             {
-                this.SetValue(InputProperty, (object)value);
+                this.SetValue(InputProperty, value);
             }
         }
 
@@ -55,7 +59,7 @@ namespace QXSceneEditor.Shader
             }
             set
             {
-                this.SetValue(DiscradiusProperty, (object)value);
+                this.SetValue(DiscradiusProperty, value);
             }
         }
 
@@ -67,7 +71,7 @@ namespace QXSceneEditor.Shader
             }
             set
             {
-                this.SetValue(WidthProperty, (object)value);
+                this.SetValue(WidthProperty, value);
             }
         }
 
@@ -79,8 +83,8 @@ namespace QXSceneEditor.Shader
             }
             set
             {
-                this.SetValue(HeightProperty, (object)value);
+                this.SetValue(HeightProperty, value);
             }
         }
-}
+    }
 }

@@ -27,31 +27,31 @@ namespace QXSceneEditor.Shader
         public static DependencyProperty InputProperty = ShaderEffect.RegisterPixelShaderSamplerProperty("Input", typeof(Magnify), 0);
         public virtual Brush Input
         {
-            get { return ((Brush)(GetValue(InputProperty))); }
+            get { return (Brush)GetValue(InputProperty); }
             set { SetValue(InputProperty, value); }
         }
         /// <summary>
         /// Register c0; the order differs from BandedSwirl, where Center is c0.
         /// </summary>
-        public static DependencyProperty RadiiProperty = DependencyProperty.Register("Radii", typeof(System.Windows.Point), typeof(Magnify), new PropertyMetadata((System.Windows.Point)(new System.Windows.Point()), PixelShaderConstantCallback(0)));
-        public virtual System.Windows.Point Radii
+        public static DependencyProperty RadiiProperty = DependencyProperty.Register("Radii", typeof(Point), typeof(Magnify), new PropertyMetadata(new Point(), PixelShaderConstantCallback(0)));
+        public virtual Point Radii
         {
-            get { return ((System.Windows.Point)(GetValue(RadiiProperty))); }
+            get { return (Point)GetValue(RadiiProperty); }
             set { SetValue(RadiiProperty, value); }
         }
-        public static DependencyProperty CenterProperty = DependencyProperty.Register("Center", typeof(System.Windows.Point), typeof(Magnify), new PropertyMetadata((System.Windows.Point)(new System.Windows.Point()), PixelShaderConstantCallback(1)));
-        public virtual System.Windows.Point Center
+        public static DependencyProperty CenterProperty = DependencyProperty.Register("Center", typeof(Point), typeof(Magnify), new PropertyMetadata(new Point(), PixelShaderConstantCallback(1)));
+        public virtual Point Center
         {
-            get { return ((System.Windows.Point)(GetValue(CenterProperty))); }
+            get { return (Point)GetValue(CenterProperty); }
             set { SetValue(CenterProperty, value); }
         }
         /// <summary>
         /// Register c2. It defaults to 0.0 until it is set.
         /// </summary>
-        public static DependencyProperty AmountProperty = DependencyProperty.Register("Amount", typeof(double), typeof(Magnify), new PropertyMetadata((double)(0.0), PixelShaderConstantCallback(2)));
+        public static DependencyProperty AmountProperty = DependencyProperty.Register("Amount", typeof(double), typeof(Magnify), new PropertyMetadata(0.0, PixelShaderConstantCallback(2)));
         public virtual double Amount
         {
-            get { return ((double)(GetValue(AmountProperty))); }
+            get { return (double)GetValue(AmountProperty); }
             set { SetValue(AmountProperty, value); }
         }
 

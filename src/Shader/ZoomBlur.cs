@@ -1,23 +1,27 @@
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Media.Effects;
+
 namespace QXSceneEditor.Shader
 {
     /// <summary>
     /// Zoom blur effect whose sampler and constant registers must match the compiled shader passed
     /// to the constructor.
     /// </summary>
-    public class ZoomBlur : System.Windows.Media.Effects.ShaderEffect
+    public class ZoomBlur : ShaderEffect
     {
 
-        public static System.Windows.DependencyProperty InputProperty = System.Windows.Media.Effects.ShaderEffect.RegisterPixelShaderSamplerProperty("Input", typeof(QXSceneEditor.Shader.ZoomBlur), 0);
+        public static DependencyProperty InputProperty = ShaderEffect.RegisterPixelShaderSamplerProperty("Input", typeof(ZoomBlur), 0);
 
         /// <summary>
         /// Center feeds shader constant register 0 and Bluramount feeds register 1, so these
         /// indices must agree with the shader's own layout.
         /// </summary>
-        public static System.Windows.DependencyProperty CenterProperty = System.Windows.DependencyProperty.Register("Center", typeof(double), typeof(QXSceneEditor.Shader.ZoomBlur), new System.Windows.PropertyMetadata((object)0d, System.Windows.Media.Effects.ShaderEffect.PixelShaderConstantCallback(0)));
+        public static DependencyProperty CenterProperty = DependencyProperty.Register("Center", typeof(double), typeof(ZoomBlur), new PropertyMetadata(0d, ShaderEffect.PixelShaderConstantCallback(0)));
 
-        public static System.Windows.DependencyProperty BluramountProperty = System.Windows.DependencyProperty.Register("Bluramount", typeof(double), typeof(QXSceneEditor.Shader.ZoomBlur), new System.Windows.PropertyMetadata((object)0d, System.Windows.Media.Effects.ShaderEffect.PixelShaderConstantCallback(1)));
+        public static DependencyProperty BluramountProperty = DependencyProperty.Register("Bluramount", typeof(double), typeof(ZoomBlur), new PropertyMetadata(0d, ShaderEffect.PixelShaderConstantCallback(1)));
 
-        public ZoomBlur(System.Windows.Media.Effects.PixelShader shader)
+        public ZoomBlur(PixelShader shader)
         {
             this.PixelShader = shader;
             // The constant callbacks fire only when a value changes, so these calls are what push
@@ -26,15 +30,15 @@ namespace QXSceneEditor.Shader
             this.UpdateShaderValue(CenterProperty);
             this.UpdateShaderValue(BluramountProperty);
         }
-        public virtual System.Windows.Media.Brush Input
+        public virtual Brush Input
         {
             get
             {
-                return (System.Windows.Media.Brush)this.GetValue(InputProperty);
+                return (Brush)this.GetValue(InputProperty);
             }
             set
             {
-                this.SetValue(InputProperty, (object)value);
+                this.SetValue(InputProperty, value);
             }
         }
 
@@ -46,7 +50,7 @@ namespace QXSceneEditor.Shader
             }
             set
             {
-                this.SetValue(CenterProperty, (object)value);
+                this.SetValue(CenterProperty, value);
             }
         }
 
@@ -58,7 +62,7 @@ namespace QXSceneEditor.Shader
             }
             set
             {
-                this.SetValue(BluramountProperty, (object)value);
+                this.SetValue(BluramountProperty, value);
             }
         }
     }
