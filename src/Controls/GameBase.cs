@@ -73,7 +73,7 @@ namespace QXSceneEditor.Controls
         /// AutoPlay makes setting Source start playback. It is collapsed and not hit-testable so it
         /// takes no space and no input.
         /// </summary>
-        private System.Windows.Controls.MediaElement sound = new System.Windows.Controls.MediaElement() { IsHitTestVisible = false, Visibility = System.Windows.Visibility.Collapsed, AutoPlay = true };
+        private MediaElement sound = new MediaElement() { IsHitTestVisible = false, Visibility = Visibility.Collapsed, AutoPlay = true };
         public double SoundVolume
         {
             get
@@ -111,7 +111,7 @@ namespace QXSceneEditor.Controls
         }
         public void sound_MediaEnded(object sender, RoutedEventArgs e)
         {
-            System.Windows.Controls.MediaElement ele = sender as System.Windows.Controls.MediaElement;
+            MediaElement ele = sender as MediaElement;
             ele.Position = System.TimeSpan.Zero;
             // Restarts from zero on each MediaEnded, which produces the loop.
             ele.Play();
