@@ -376,10 +376,12 @@ namespace QXSceneEditor.Controls
         {
             if (movingAnimation != null)
             {
-                // Pausing rather than stopping keeps Coordinate at its animated value instead of
-                // reverting it. Dropping the reference means a paused storyboard's Completed
-                // handler never restarts Stand.
-                movingAnimation.Pause();
+                // Coordinate is first set to its animated value, so stopping leaves the sprite
+                // where it is and a later set, such as the snap back from a blocked cell, takes
+                // effect. Dropping the reference means a stopped storyboard's Completed handler
+                // never restarts Stand.
+                Coordinate = Coordinate;
+                movingAnimation.Stop();
                 movingAnimation = null;
             }
         }

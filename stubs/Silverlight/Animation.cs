@@ -35,11 +35,17 @@ namespace System.Windows.Media.Animation
             from = Children.Select(c => (Point)c.Target.GetValue(c.Property)).ToList();
             if (!Clock.Storyboards.Contains(this)) Clock.Storyboards.Add(this);
         }
-        /// <summary>Stops where it is; a paused storyboard never completes.</summary>
+        /// <summary>Stops where it is and holds its values; a paused storyboard never completes.</summary>
         public void Pause()
         {
             run++;
             Clock.Storyboards.Remove(this);
+        }
+        /// <summary>Stops and hands each target property back to its local value.</summary>
+        public void Stop()
+        {
+            Pause();
+            foreach (Timeline child in Children) child.Target.StopAnimation(child.Property, this);
         }
         /// <summary>One frame: sets each child's value; at the end the last values stay and Completed is raised.</summary>
         internal void Frame()
@@ -47,7 +53,7 @@ namespace System.Windows.Media.Animation
             int thisRun = run;
             TimeSpan elapsed = Clock.Now - begun;
             for (int i = 0; i < Children.Count && run == thisRun; i++)
-                Children[i].Target.SetValue(Children[i].Property, Children[i].ValueAt(from[i], elapsed));
+                Children[i].Target.Animate(Children[i].Property, Children[i].ValueAt(from[i], elapsed), this);
             if (run == thisRun && Children.All(c => elapsed >= c.Duration.TimeSpan))
             {
                 Pause();

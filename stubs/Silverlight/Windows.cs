@@ -60,14 +60,27 @@ namespace System.Windows
         internal object DefaultValue => Metadata?.DefaultValue ?? (PropertyType.IsValueType ? Activator.CreateInstance(PropertyType) : null);
     }
 
+    /// <summary>
+    /// A value that a storyboard sets wins over the local one until that storyboard stops; a
+    /// change of the winning value raises the property's callback.
+    /// </summary>
     public abstract class DependencyObject
     {
         private readonly Dictionary<DependencyProperty, object> values = new Dictionary<DependencyProperty, object>();
-        public object GetValue(DependencyProperty dp) => values.TryGetValue(dp, out object value) ? value : dp.DefaultValue;
-        public void SetValue(DependencyProperty dp, object value)
+        private readonly Dictionary<DependencyProperty, (object Value, object Animation)> animated = new Dictionary<DependencyProperty, (object, object)>();
+        public object GetValue(DependencyProperty dp) =>
+            animated.TryGetValue(dp, out var held) ? held.Value : values.TryGetValue(dp, out object value) ? value : dp.DefaultValue;
+        public void SetValue(DependencyProperty dp, object value) => Change(dp, () => values[dp] = value);
+        internal void Animate(DependencyProperty dp, object value, object animation) => Change(dp, () => animated[dp] = (value, animation));
+        internal void StopAnimation(DependencyProperty dp, object animation)
+        {
+            if (animated.TryGetValue(dp, out var held) && held.Animation == animation) Change(dp, () => animated.Remove(dp));
+        }
+        private void Change(DependencyProperty dp, Action set)
         {
             object old = GetValue(dp);
-            values[dp] = value;
+            set();
+            object value = GetValue(dp);
             if (!Equals(old, value) && dp.Metadata?.Callback != null)
                 dp.Metadata.Callback(this, new DependencyPropertyChangedEventArgs(old, value));
         }
