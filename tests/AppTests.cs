@@ -28,7 +28,6 @@ namespace QXSceneEditor.Tests
             Console.SetError(page);
             try
             {
-                window.scene.SetImage(new System.Windows.Controls.Image(), "Missing.png", "Icon/0.png");
                 window.MouseMove += delegate { throw new InvalidOperationException("a \"quoted\" word"); };
                 Plugin.MouseMove(400, 300);
                 Wait(0);
@@ -37,7 +36,6 @@ namespace QXSceneEditor.Tests
             {
                 Console.SetError(console);
             }
-            Assert.Contains("throw new Error(\"Unhandled Error in Silverlight Application An exception occurred", page.ToString());
             Assert.Contains("throw new Error(\"Unhandled Error in Silverlight Application a 'quoted' word", page.ToString());
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -22,6 +23,9 @@ namespace QXSceneEditor.Tests
             Assert.Equal(("../QXSceneEditorResource/Media/Music/1.mp3", TimeSpan.Zero, MediaElementState.Playing, 0.2), (sound.Source.OriginalString, sound.Position, sound.CurrentState, sound.Volume));
             Plugin.EndMedia(sound);
             Assert.Equal(MediaElementState.Playing, sound.CurrentState);
+            hud.MakeSound("Audio/3.mp3", false);
+            Plugin.EndMedia(sound);
+            Assert.Equal(MediaElementState.Stopped, sound.CurrentState);
             hud.SoundStop();
             hud.SoundStart(false);
             Plugin.EndMedia(sound);
@@ -41,6 +45,15 @@ namespace QXSceneEditor.Tests
             Assert.EndsWith("Thumbnail.jpg", Source(second));
             scene.SetImage(later, "Icon/0.png", "Map/0/Thumbnail.jpg");
             Assert.Equal(("../QXSceneEditorResource/Icon/0.png", Stretch.None), (Source(later), later.Stretch));
+
+            string file = Path.Combine(Plugin.Site, "QXSceneEditorResource", "Later.png");
+            scene.SetImage(later, "Later.png", "Icon/0.png");
+            Wait(0);
+            File.WriteAllBytes(file, new byte[1]);
+            scene.SetImage(later, "Later.png", "Icon/0.png");
+            Wait(0);
+            File.Delete(file);
+            Assert.StartsWith("downloaded", Source(later));
         }
 
         [Fact]

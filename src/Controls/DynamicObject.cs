@@ -107,9 +107,17 @@ namespace QXSceneEditor.Controls
                 WebClient client = new WebClient();
                 client.OpenReadCompleted += (s, e) =>
                 {
+                    // A failed download is forgotten, so the legend stays and a later call tries
+                    // again.
+                    if (e.Error != null)
+                    {
+                        downLoadImages.Remove(uri);
+                        return;
+                    }
                     // 图片读取完成：把它作为照片源
                     BitmapImage newImage = new BitmapImage();
                     newImage.SetSource(e.Result);
+                    image.Stretch = Stretch.None;
                     image.Source = newImage;
                     // Later calls for this uri go through the cached branch.
                     downLoadImages[uri] = true;

@@ -101,6 +101,11 @@ namespace QXSceneEditor.Controls
                 sound.MediaEnded -= new RoutedEventHandler(sound_MediaEnded);
                 sound.MediaEnded += new RoutedEventHandler(sound_MediaEnded);
             }
+            else
+            {
+                // A clip that does not loop ends looping left from an earlier one.
+                sound.MediaEnded -= new RoutedEventHandler(sound_MediaEnded);
+            }
             sound.Play();
         }
         public void SoundStop()
