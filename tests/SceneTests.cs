@@ -22,6 +22,8 @@ namespace QXSceneEditor.Tests
             Scene scene = new Scene() { LocatedWindow = window };
             int changes = 0;
             scene.MapChanged += (s, e) => changes++;
+            scene.MatrixSize = 16;
+            scene.Matrix[9, 3] = 4;
             scene.MapCode = 0;
             Assert.Equal(("Plain", 1200.0, 720.0, true, 10.0), (scene.MapName, scene.MapWidth, scene.MapHeight, scene.CanScroll, scene.ScrollSpeed));
             Assert.Equal((16u, 40.0, 60.0, 600.0, 40.0), (scene.MatrixSize, scene.GridSize, scene.Gradient, scene.OffsetX, scene.OffsetY));

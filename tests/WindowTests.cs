@@ -62,6 +62,11 @@ namespace QXSceneEditor.Tests
             Assert.Equal("#FFFFFFFF", Fill(Area(scene, 6, 7)));
             Plugin.MouseMove(next.X, next.Y);
             Assert.Equal(("#FFFFFF00", 1), (Fill(Area(scene, 6, 7)), scene.Matrix[6, 7]));
+            Press(Cell(scene, 6, 6));
+            Point off = Cell(scene, -3, 6);
+            Plugin.MouseUp(off.X, off.Y);
+            Plugin.MouseMove(hover.X, hover.Y);
+            Assert.Equal(1, scene.Matrix[6, 7]);
 
             ClickButton(window, "LeaderMove");
             Click(Cell(scene, 6, 8));

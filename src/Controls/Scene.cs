@@ -51,6 +51,8 @@ namespace QXSceneEditor.Controls
             // Reference lines sit below Container so placed objects stay on top of the grid.
             coordinates.Children.Add(reference);
             coordinates.Children.Add(Container);
+            // A release anywhere on the scene, on a cell or not, ends the painting drag.
+            MouseLeftButtonUp += (s, e) => isMouseCaptured = false;
         }
         public Window LocatedWindow
         {
@@ -268,7 +270,9 @@ namespace QXSceneEditor.Controls
                     CanScroll = (bool)xMap.Attribute("CanScroll");
                     ScrollSpeed = (double)xMap.Attribute("ScrollSpeed");
                     // MatrixSize is set before the Terrain list is read, so the matrix already
-                    // exists at its new size when cells are written.
+                    // exists at its new size when cells are written; from size zero it is built
+                    // afresh, so no cell of an earlier map is kept.
+                    _MatrixSize = 0;
                     MatrixSize = (uint)xMap.Attribute("MatrixSize");
                     GridSize = (uint)xMap.Attribute("GridSize");
                     Gradient = (double)xMap.Attribute("Gradient");
@@ -477,7 +481,7 @@ namespace QXSceneEditor.Controls
             }
             set
             {
-                // A size of zero means no matrix yet: every cell starts at terrain 1.
+                // From a size of zero a new matrix is built: every cell starts at terrain 1.
                 if (_MatrixSize == 0)
                 {
                     Matrix = new byte[value, value];
@@ -631,8 +635,7 @@ namespace QXSceneEditor.Controls
                             physicalArea.MouseLeftButtonDown += delegate(object s, MouseButtonEventArgs e)
                                                                     {
                                                                         // Painting continues across cells while the button
-                                                                        // stays down, drag style, until it is released over
-                                                                        // a cell.
+                                                                        // stays down, drag style, until it is released.
                                                                         isMouseCaptured = true;
                                                                         DrawTerrain(s as Polygon);
                                                                     };
