@@ -26,8 +26,8 @@ namespace QXSceneEditor.Tests
             magnifier.Input = input; magnifier.Radii = new Point(1, 1); magnifier.Center = new Point(2, 2); magnifier.Amount = 3;
             Assert.Equal(new object[] { input, new Point(1, 1), new Point(2, 2), 3.0 }, new[] { magnify.Registers["s0"], magnify.Registers["c0"], magnify.Registers["c1"], magnify.Registers["c2"] });
 
-            var zoomBlur = new ZoomBlur(zoom) { Input = input, Center = 1, Bluramount = 2 };
-            Assert.Equal(new object[] { input, 1.0, 2.0 }, new[] { zoom.Registers["s0"], zoom.Registers["c0"], zoom.Registers["c1"] });
+            var zoomBlur = new ZoomBlur(zoom) { Input = input, Center = new Point(1, 2), Bluramount = 3 };
+            Assert.Equal(new object[] { input, new Point(1, 2), 3.0 }, new[] { zoom.Registers["s0"], zoom.Registers["c0"], zoom.Registers["c1"] });
         }
     }
 }

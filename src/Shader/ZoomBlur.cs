@@ -17,7 +17,7 @@ namespace QXSceneEditor.Shader
         /// Center feeds shader constant register 0 and Bluramount feeds register 1, so these
         /// indices must agree with the shader's own layout.
         /// </summary>
-        public static DependencyProperty CenterProperty = DependencyProperty.Register("Center", typeof(double), typeof(ZoomBlur), new PropertyMetadata(0d, ShaderEffect.PixelShaderConstantCallback(0)));
+        public static DependencyProperty CenterProperty = DependencyProperty.Register("Center", typeof(Point), typeof(ZoomBlur), new PropertyMetadata(new Point(), ShaderEffect.PixelShaderConstantCallback(0)));
 
         public static DependencyProperty BluramountProperty = DependencyProperty.Register("Bluramount", typeof(double), typeof(ZoomBlur), new PropertyMetadata(0d, ShaderEffect.PixelShaderConstantCallback(1)));
 
@@ -42,11 +42,11 @@ namespace QXSceneEditor.Shader
             }
         }
 
-        public virtual double Center
+        public virtual Point Center
         {
             get
             {
-                return (double)this.GetValue(CenterProperty);
+                return (Point)this.GetValue(CenterProperty);
             }
             set
             {
